@@ -167,6 +167,8 @@ public class DD2raster
     /// </summary>
     public static unsafe int Init(string adinit, int useTrueTypeFonts)
     {
+        // The converter's events reach the client through Module's callbacks.
+        Module.dd2rasterSetCallbacks(Module.progressCallback, Module.phaseCallback, Module.errorCallback, Module.abortCallback);
         IntPtr p = Marshal.StringToHGlobalAnsi(adinit);
         return Module.dd2rasterInit((sbyte*)p.ToPointer(), useTrueTypeFonts);
     }

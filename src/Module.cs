@@ -137,6 +137,10 @@ internal partial class Module
     [DllImport("dd2rasterDll",  ExactSpelling=true, CallingConvention=CallingConvention.Cdecl)]
     public static extern int dd2rasterGetLayoutCount();
 
+    //int dd2rasterSetCallbacks (void (*)(short), void (*)(int), void (*)(int, const char*, const char*, const char*), int (*)());
+    [DllImport("dd2rasterDll",  ExactSpelling=true, CallingConvention=CallingConvention.Cdecl)]
+    public static extern int dd2rasterSetCallbacks(ProgressCallback p0, PhaseCallback p1, ErrorCallback p2, AbortCallback p3);
+
     //int dd2rasterGetLayoutInfo (DD2RASTER_LAYOUT_INFO*, int, int);
     [DllImport("dd2rasterDll",  ExactSpelling=true, CallingConvention=CallingConvention.Cdecl)]
     public static unsafe extern int dd2rasterGetLayoutInfo(DD2RASTER_LAYOUT_INFO *p0, int p1, int p2);
@@ -342,6 +346,27 @@ internal partial class Module
         return parameters;
     }
 
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate void ProgressCallback(short progress);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate void PhaseCallback(int phase);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public unsafe delegate void ErrorCallback(int id, sbyte *str, sbyte *str1, sbyte *str2);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate int AbortCallback();
+
+    /// <summary>
+    /// The converter calls these for as long as the process runs, so static fields keep them from
+    /// the garbage collector.
+    /// </summary>
+    public static readonly ProgressCallback progressCallback = myProgressCallback;
+    public static readonly PhaseCallback phaseCallback = myPhaseCallback;
+    public static readonly unsafe ErrorCallback errorCallback = myErrorCallback;
+    public static readonly AbortCallback abortCallback = myAbortCallback;
+
     /// <summary>
     /// Events are dropped silently while no client callback is registered.
     /// </summary>
@@ -375,13 +400,14 @@ internal partial class Module
     }
 
     /// <summary>
-    /// The client's answer is discarded and 0 is always returned to the converter.
+    /// The client's answer goes back to the converter, which stops on any value other than 0; 0
+    /// while no client callback is registered.
     /// </summary>
     public static int myAbortCallback()
     {
         if (DD2raster.pCallback != null)
         {
-            DD2raster.pCallback.OnAbort();
+            return DD2raster.pCallback.OnAbort();
         }
         return 0;
     }
