@@ -170,7 +170,9 @@ public class DD2raster
         // The converter's events reach the client through Module's callbacks.
         Module.dd2rasterSetCallbacks(Module.progressCallback, Module.phaseCallback, Module.errorCallback, Module.abortCallback);
         IntPtr p = Marshal.StringToHGlobalAnsi(adinit);
-        return Module.dd2rasterInit((sbyte*)p.ToPointer(), useTrueTypeFonts);
+        int result = Module.dd2rasterInit((sbyte*)p.ToPointer(), useTrueTypeFonts);
+        Marshal.FreeHGlobal(p);
+        return result;
     }
 
     /// <summary>
@@ -179,7 +181,9 @@ public class DD2raster
     public static unsafe int SetPassword(string passwd)
     {
         IntPtr p = Marshal.StringToHGlobalAnsi(passwd);
-        return Module.dd2rasterSetPassword((sbyte*)p.ToPointer());
+        int result = Module.dd2rasterSetPassword((sbyte*)p.ToPointer());
+        Marshal.ZeroFreeGlobalAllocAnsi(p);
+        return result;
     }
 
     public static int Terminate()
@@ -200,16 +204,21 @@ public class DD2raster
     {
         IntPtr p1 = Marshal.StringToHGlobalAnsi(params_VS7.fontsPath);
         Module.dd2rasterSetFontsPath((sbyte*)p1.ToPointer());
+        Marshal.FreeHGlobal(p1);
 
         IntPtr p2 = Marshal.StringToHGlobalAnsi(params_VS7.defaultFontsPath);
         Module.dd2rasterSetDefaultFont((sbyte*)p2.ToPointer());
+        Marshal.FreeHGlobal(p2);
 
         IntPtr p3 = Marshal.StringToHGlobalAnsi(params_VS7.xrefPath);
         Module.dd2rasterSetXrefPath((sbyte*)p3.ToPointer());
+        Marshal.FreeHGlobal(p3);
 
         // The return value of the path setters is ignored; only the open result is reported.
         IntPtr p = Marshal.StringToHGlobalAnsi(path);
-        return Module.dd2rasterOpen((sbyte*)p.ToPointer());
+        int result = Module.dd2rasterOpen((sbyte*)p.ToPointer());
+        Marshal.FreeHGlobal(p);
+        return result;
     }
 
     public static int Close()

@@ -88,6 +88,21 @@ public class DD2rasterTests : IDisposable
     }
 
     [Fact]
+    public void RepeatedCallsReleaseTheirStringCopies()
+    {
+        string path = Drawing(TwoLayouts);
+        settings.fontsPath = settings.xrefPath = new string('a', 60000);
+        long before = Environment.WorkingSet;
+        for (int i = 0; i < 2000; i++)
+        {
+            DD2raster.Init(settings.fontsPath, 1);
+            DD2raster.SetPassword(settings.fontsPath);
+            DD2raster.Open(path, settings);
+        }
+        Assert.True(Environment.WorkingSet - before < 100 << 20);
+    }
+
+    [Fact]
     public void OpenFailsOnAMissingOrNonDxfFile()
     {
         string missing = Path.Combine(folder, "missing.dxf");
